@@ -1,0 +1,4 @@
+namespace Bradelin.Mobile.Core.UI.Helpers
+{
+    public delegate void ScannerFinishedHandler(object sender, ScannerFinishedEventArgs e);
+}

@@ -1,0 +1,9 @@
+using Galnetro.Model;
+
+namespace Galnetro.Messages
+{
+    public class GuestWarningMessage
+    {
+        public GuestWarning GuestWarning { get; set; }
+    }
+}

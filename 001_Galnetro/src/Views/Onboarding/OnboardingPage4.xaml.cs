@@ -1,0 +1,50 @@
+using System;
+
+using Galnetro.Views.Login;
+
+using GalaSoft.MvvmLight.Ioc;
+using Galnetro.Core.Enums;
+using Galnetro.Views.Base;
+
+using Bradelin.Mobile.Core.Resources.Styles;
+using Bradelin.Mobile.Core.Common;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Bradelin.Mobile.Core.Logging;
+using Bradelin.Mobile.Core.Logging.Enums;
+using Galnetro.Models;
+
+namespace Galnetro.Views.Onboarding
+{
+        [XamlCompilation(XamlCompilationOptions.Compile)]
+        public partial class OnboardingPage4 : ContentPage
+    {
+        public OnboardingPage4()
+        {
+            InitializeComponent();
+        }
+        
+        /// <summary>
+        /// Async void handler: an exception not caught here would escape to the UI thread, so the
+        /// catch logs it instead.
+        /// </summary>
+        private async void ContinueButton_OnClicked(object sender, EventArgs e)
+        {
+            try
+            {
+                BusyIndicator.IsBusy = true;
+
+                var loginViewModel = SimpleIoc.Default.GetInstance<Bradelin.Mobile.Modules.Login.Services.IUserInfoService>().GetLoginViewModel();
+                // Set before the push, so the login page opens with its view model already busy.
+                loginViewModel.IsBusy = true;
+
+                await Navigation.PushAsync(new LoginPage { BindingContext = loginViewModel }, false);
+            }
+            catch (Exception ex)
+            {
+                LogService.Instance.LogError(ex, EnLogSource.UI);
+            }
+        }
+    }
+}

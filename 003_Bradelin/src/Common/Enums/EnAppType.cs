@@ -1,0 +1,8 @@
+namespace Bradelin.Common.Enums
+{
+    public enum EnAppType
+    {
+        ManagerApp,
+        GuestApp
+    }
+}

@@ -1,0 +1,8 @@
+namespace Bradelin.Mobile.Core.Logging.Enums
+{
+    public enum EnLogOutputVariant
+    {
+        Plain,
+        Csv
+    }
+}

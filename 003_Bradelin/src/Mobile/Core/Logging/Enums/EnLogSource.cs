@@ -1,0 +1,11 @@
+namespace Bradelin.Mobile.Core.Logging.Enums
+{
+    /// <summary>
+    /// Identifies a log originator.
+    /// </summary>
+    public enum EnLogSource
+    {
+        System,
+        User
+    }
+}

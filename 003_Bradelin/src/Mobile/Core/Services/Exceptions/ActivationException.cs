@@ -1,0 +1,12 @@
+using System;
+
+namespace Bradelin.Mobile.Core.Services.Exceptions
+{
+    /// <summary>
+    /// The constructor argument is the message text, passed on to Exception.
+    /// </summary>
+    public class ActivationException : Exception
+    {
+        public ActivationException(string exception) : base(exception) { }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Bradelin.Mobile.Modules.Login.ViewModels
+{
+    public enum LoginStates
+    {
+        LoggedIn,
+        LoggedOff
+    }
+}
