@@ -17,7 +17,7 @@ namespace Galnetro.Api
 
         public Task<GetResultContract<GuestStationDto>> GetStationAsync(Guid stationId)
         {
-            return ExecuteGetActionAsync<GuestStationDto>($"api/Guest/Stations/{stationId}", null);
+            return ExecuteGetActionAsync<GuestStationDto>($"api/Guest/Stations/{stationId}", (string)null);
         }
 
         public Task<PostResultContract<GuestStationDto>> GetStationByHashAsync(string qrCodeHash)

@@ -44,7 +44,7 @@ namespace Galnetro.Services.GuestRegistrationService
             
             switch (codeData.CodeType)
             {
-                case EnQrCodeType.Legacy:
+                case EnQrCodeType.Sofa1GuestRegistration:
                     
                     if (!codeData.StationId.HasValue)
                         throw new ArgumentException(nameof(codeData.StationId));
@@ -69,7 +69,7 @@ namespace Galnetro.Services.GuestRegistrationService
 
                     break;
 
-                case EnQrCodeType.HashBased:
+                case EnQrCodeType.Sofa1GuestRegistrationV2:
                     
                     if (string.IsNullOrEmpty(codeData.Hash))
                         throw new ArgumentException(nameof(codeData.Hash));

@@ -134,7 +134,7 @@ namespace Galnetro.Views.Login
                 ViewModel.IsLoggedOn = true;
 
                 // Activate device for push notifications
-                SimpleIoc.Default.GetInstance<IUserInfoService>().InitializePushNotifications(EnAppType.Guest);
+                SimpleIoc.Default.GetInstance<IUserInfoService>().InitializePushNotifications(EnAppType.GuestApp);
 
                 var restaurantViewModel = new GuestStationListViewModel();
                 if (SimpleIoc.Default.GetInstance<IGuestRegistrationService>().HasQueuedItems())

@@ -10,6 +10,7 @@ namespace Bradelin.Common.Enums
         WhenIWork,
         Sofa1Innowerk,
         Sofa1GuestRegistrationV2,
-        Sofa1Credit
+        Sofa1Credit,
+        Sofa1GuestRegistration
     }
 }

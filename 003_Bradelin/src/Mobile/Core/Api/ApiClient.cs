@@ -1,9 +1,5 @@
-using Galnetro.Common.Models.Home;
 using Bradelin.Api.Models.DataTransfer;
-using Bradelin.Common.Contracts.Messaging;
-using Bradelin.Common.Contracts.Models;
 using Bradelin.Common.Enums;
-using Bradelin.Mobile.Core.Api.Constants;
 using Bradelin.Mobile.Core.Api.Contracts;
 using Bradelin.Mobile.Core.Api.Contracts.Base;
 using Bradelin.Mobile.Core.Api.Models;

@@ -117,11 +117,11 @@ namespace Bradelin.Mobile.Core.ViewModels
             InvalidateCommands();
         }
 
-        public event PropertyChangingEventHandler PropertyChanging;
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
 
         protected virtual void OnPropertyChanging([CallerMemberName]string propertyName = null)
         {
-            PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
+            PropertyChanging?.Invoke(this, new System.ComponentModel.PropertyChangingEventArgs(propertyName));
         }
 
         public event CommandsInvalidatedEventHandler CommandsInvalidated;

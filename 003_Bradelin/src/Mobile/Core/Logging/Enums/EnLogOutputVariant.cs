@@ -3,6 +3,7 @@ namespace Bradelin.Mobile.Core.Logging.Enums
     public enum EnLogOutputVariant
     {
         Plain,
-        Csv
+        Csv,
+        Console
     }
 }

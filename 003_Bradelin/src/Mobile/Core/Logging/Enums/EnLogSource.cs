@@ -6,6 +6,10 @@ namespace Bradelin.Mobile.Core.Logging.Enums
     public enum EnLogSource
     {
         System,
-        User
+        User,
+        GuestApp,
+        Application,
+        Module,
+        UI
     }
 }

@@ -9,6 +9,22 @@ namespace Bradelin.Mobile.Core.Services.Cryptography
 {
     public class CryptoService : ICryptoService
     {
+        /// <summary>
+        /// MD5 of the UTF-8 text followed by the salt, as lower-case hex.
+        /// </summary>
+        public string ComputeMd5Hash(string plainText, byte[] saltBytes)
+        {
+            var textBytes = Encoding.UTF8.GetBytes(plainText);
+            var bytes = new byte[textBytes.Length + (saltBytes?.Length ?? 0)];
+            textBytes.CopyTo(bytes, 0);
+            saltBytes?.CopyTo(bytes, textBytes.Length);
+
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", string.Empty).ToLowerInvariant();
+            }
+        }
+
         public string Encrypt(string text, string secret)
         {
             var aes = WinRTExtensions.OpenAlgorithm(SymmetricKeyAlgorithmProvider, SymmetricAlgorithm.AesCbcPkcs7);

@@ -7,6 +7,7 @@ using GalaSoft.MvvmLight.Ioc;
 using Galnetro.Core.i18n;
 using Plugin.Connectivity;
 using Bradelin.Api.Models.DataTransfer;
+using Bradelin.Mobile.Core.Messages;
 using Bradelin.Mobile.Core.Services.Common;
 using Bradelin.Mobile.Core.Services.Exceptions;
 using Bradelin.Mobile.Core.Storage.Models;
@@ -242,7 +243,7 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
 
         public void Logout()
         {
-            MessagingCenter.Send(string.Empty, "NewAuthTokenMessage");
+            MessagingCenter.Send(new NewAuthTokenMessage(string.Empty), "NewAuthTokenMessage");
 
             UpLoginViewModel.IsLoggedOn = false;
             UpLoginViewModel.RememberMe = false;
@@ -290,7 +291,7 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
             }
             catch (TaskCanceledException ex)
             {
-                ExceptionHandler.Log(ex, message: CoreResources.ErrorTaskCanceled);
+                ExceptionHandler.Log(ex, customErrorMessage: CoreResources.ErrorTaskCanceled);
                 OnLoginFailed();
             }
             catch (Exception ex)

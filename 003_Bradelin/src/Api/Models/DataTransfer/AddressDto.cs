@@ -1,0 +1,7 @@
+namespace Bradelin.Api.Models.DataTransfer
+{
+    public class AddressDto
+    {
+        public string DisplayText { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Bradelin.Api.Models.DataTransfer
+{
+    public class UserSettingDto
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galnetro.Core.Models
+{
+    public class CheckInReponseV2Dto
+    {
+        public string CheckInId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galnetro.Core.Models
+{
+    public class CheckOutRequestDto
+    {
+        public string CheckInId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galnetro.Core.Models
+{
+    public class GuestRestaurantCheckInDto
+    {
+        public long CheckInId { get; set; }
+    }
+}

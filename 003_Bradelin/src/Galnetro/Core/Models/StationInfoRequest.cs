@@ -1,0 +1,7 @@
+namespace Galnetro.Core.Models
+{
+    public class StationInfoRequest
+    {
+        public string Identifier { get; set; }
+    }
+}

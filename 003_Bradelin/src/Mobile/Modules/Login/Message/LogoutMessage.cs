@@ -1,0 +1,6 @@
+namespace Bradelin.Mobile.Modules.Login.Message
+{
+    public class LogoutMessage
+    {
+    }
+}
