@@ -89,7 +89,7 @@ namespace Galnetro.Controls
 
             SafeInset.Padding = new Thickness(0.0, App.SafeAreaPadding.Top, 0, 0);
 
-            DevEnvironment.IsVisible = Guest1Database.Instance.Environment != Bradelin.Mobile.Core.Enums.EnvironmentType.Production;
+            DevEnvironment.IsVisible = Guest1Database.Instance.Environment != Bradelin.Common.Enums.EnEnvironment.Production;
         }
 
         #endregion
@@ -98,7 +98,7 @@ namespace Galnetro.Controls
 
         public void CheckDevEnvironment()
         {
-            DevEnvironment.IsVisible = Guest1Database.Instance.Environment != Bradelin.Mobile.Core.Enums.EnvironmentType.Production;
+            DevEnvironment.IsVisible = Guest1Database.Instance.Environment != Bradelin.Common.Enums.EnEnvironment.Production;
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using SQLite;
-using Bradelin.Mobile.Core.Cache.Service;
 using Bradelin.Mobile.Core.Storage;
 
 namespace Galnetro.Model

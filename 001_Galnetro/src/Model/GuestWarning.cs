@@ -2,7 +2,6 @@ using System;
 using GalaSoft.MvvmLight;
 using Newtonsoft.Json;
 using SQLite;
-using Bradelin.Mobile.Core.Cache.Service;
 using Bradelin.Mobile.Core.Storage;
 
 namespace Galnetro.Model

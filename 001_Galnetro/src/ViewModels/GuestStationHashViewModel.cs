@@ -6,7 +6,6 @@ using Galnetro.Storage;
 using GalaSoft.MvvmLight.Ioc;
 using Bradelin.Api.Models.DataTransfer;
 using Galnetro.Core.Models;
-using Bradelin.Mobile.Core.Api.Contracts.Common;
 using Bradelin.Mobile.Core.Services.Common;
 
 namespace Galnetro.ViewModels

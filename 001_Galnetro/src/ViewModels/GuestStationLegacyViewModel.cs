@@ -5,8 +5,6 @@ using Galnetro.Model;
 using Galnetro.Storage;
 using GalaSoft.MvvmLight.Ioc;
 using Bradelin.Api.Models.DataTransfer;
-using Bradelin.Mobile.Core.Api.Contracts.Common;
-using Bradelin.Mobile.Core.Api.Contracts.Request;
 using Bradelin.Mobile.Core.Services.Common;
 
 namespace Galnetro.ViewModels

@@ -14,7 +14,6 @@ using Xamarin.Essentials;
 using Bradelin.Mobile.Core;
 using Bradelin.Mobile.Core.ViewModels;
 using Bradelin.Mobile.Core.Services.Common;
-using Bradelin.Mobile.Core.CollectionExtensions;
 using Bradelin.Mobile.Core.Logging;
 using Xamarin.Forms;
 using Galnetro.Core.i18n;

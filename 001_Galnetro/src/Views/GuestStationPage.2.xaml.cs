@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galnetro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GuestStationPage : ContentPageBase<GuestStationViewModel>
     {
         private static T GetResource<T>(string key)
@@ -41,10 +40,10 @@ namespace Galnetro.Views
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             var backgroundImage = new BackgroundImage();
-            backgroundImage.SetValue(Layout.PaddingProperty, new Thickness(0));
+            backgroundImage.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             Grid.SetRow(backgroundImage, 0);
             Grid.SetRowSpan(backgroundImage, 3);
-            backgroundImage.SetValue(BackgroundImage.ShowWithLogoProperty, false);
+            backgroundImage.SetValue(Galnetro.Controls.BackgroundImage.ShowWithLogoProperty, false);
             rootGrid.Children.Add(backgroundImage);
 
             var header = new Header();
@@ -253,7 +252,7 @@ namespace Galnetro.Views
             openingHoursList.SetValue(SfListView.IsScrollingEnabledProperty, false);
             openingHoursList.SetValue(SfListView.IsScrollBarVisibleProperty, false);
             openingHoursList.BackgroundColor = Color.Transparent;
-            openingHoursList.SetValue(SfListView.ItemTemplateProperty, new DataTemplate(LoadBusinessHourTemplate));
+            openingHoursList.SetValue(SfListView.ItemTemplateProperty, CreateBusinessHourTemplate());
             openingHoursGrid.Children.Add(openingHoursList);
             detailsGrid.Children.Add(openingHoursGrid);
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galnetro.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class GuestStationPage : Bradelin.Mobile.Core.ContentPageBase<Galnetro.ViewModels.GuestStationViewModel>
 	{
 		private DataTemplate CreateBusinessHourTemplate()

@@ -6,8 +6,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Galnetro.Views {
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GuestStationPage : ContentPageBase<GuestStationViewModel> {
+        private StackLayout todayButtons, notTodayButtons;
+
         void HandlePeriodTapped(object sender, System.EventArgs e)
         {
             if (sender as Grid != null)
@@ -50,10 +51,6 @@ namespace Galnetro.Views {
 
         void HandleFacilityPeriodTapped(object sender, System.EventArgs e)
         {
-        }
-
-        public GuestStationPage () {
-            this.InitializeComponent();
         }
     }
 }

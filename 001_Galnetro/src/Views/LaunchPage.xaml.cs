@@ -34,6 +34,36 @@ namespace Galnetro.Views
             }
         }
 
+        private async void AnonymousButton_OnClicked(object sender, EventArgs e)
+        {
+            try
+            {
+                // The login page opens the station list once the anonymous login completes.
+                var loginViewModel = SimpleIoc.Default.GetInstance<IUserInfoService>().GetLoginViewModel();
+                await Navigation.PushAsync(new LoginPage { BindingContext = loginViewModel });
+                await loginViewModel.RegisterAnonymousAsync();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.Log(ex);
+            }
+        }
+
+        private async void RegistrationButton_OnClicked(object sender, EventArgs e)
+        {
+            try
+            {
+                await Navigation.PushAsync(new RegistrationPage
+                {
+                    BindingContext = SimpleIoc.Default.GetInstance<IUserInfoService>().GetRegistrationViewModel()
+                });
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.Log(ex);
+            }
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -6,9 +6,10 @@ using Xamarin.Forms.Xaml;
 
 namespace Galnetro.Controls.Popups
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RestaurantCheckInPopup : ContentView
     {
+        private EntryMoveNextControl EntryUsername, EntryLastname, EntryPhone, EntryEmail, EntryAddress, Notes;
+
         private void InitializeComponent()
         {
             var boolToGridLengthConverter = new BoolToGridLengthConverter();

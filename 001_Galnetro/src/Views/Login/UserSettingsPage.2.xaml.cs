@@ -8,9 +8,13 @@ using Xamarin.Forms.Xaml;
 
 namespace Galnetro.Views.Login
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UserSettingsPage : ContentPage
     {
+        private EntryMoveNextControl EntryFirstname, EntryLastname, EntryPhone, EntryOldPassword, EntryNewPassword, EntryNewPasswordConfirm;
+        private Grid UserSection, PasswordSection;
+        private StackLayout AnonymousSection, AdminSection, LogoutButton;
+        private Switch DevEnvironmentSwitch;
+
         public UserSettingsPage()
         {
             InitializeComponent();
@@ -51,8 +55,8 @@ namespace Galnetro.Views.Login
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(10) });
 
             var backgroundImage = new BackgroundImage();
-            backgroundImage.SetValue(Layout.PaddingProperty, new Thickness(0));
-            backgroundImage.SetValue(BackgroundImage.ShowWithLogoProperty, false);
+            backgroundImage.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
+            backgroundImage.SetValue(Galnetro.Controls.BackgroundImage.ShowWithLogoProperty, false);
             Grid.SetRow(backgroundImage, 0);
             Grid.SetRowSpan(backgroundImage, 3);
             rootGrid.Children.Add(backgroundImage);
@@ -234,21 +238,11 @@ namespace Galnetro.Views.Login
             return button;
         }
 
-        private void RegisterButton_OnClicked(object sender, System.EventArgs e)
-        {
-            ShowPasswordSection(false);
-        }
-
         private void ShowPasswordSection(bool isVisible)
         {
             UserSection.IsVisible = !isVisible;
             AnonymousSection.IsVisible = !isVisible;
             PasswordSection.IsVisible = isVisible;
-        }
-
-        private void DevEnvironmentSwitch_OnToggled(object sender, ToggledEventArgs e)
-        {
-            Settings.Environment = e.Value ? AppEnvironment.TEST : AppEnvironment.PROD;
         }
     }
 }

@@ -1,20 +1,12 @@
-using Galnetro.Extensions;
 using Galnetro.I18n;
 using Galnetro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galnetro.Storage;
-using Galnetro.Utils;
-using Galnetro.Utils.Wifi;
-using Bradelin.Mobile.Core.Modules.Navigation;
-using Bradelin.Mobile.Core.UI.Pages;
-using Bradelin.Mobile.Core.Utils;
-using Bradelin.Mobile.Core.Utils.Attributes;
 using Bradelin.Mobile.Modules.Login.ViewModels;
 
 namespace Galnetro.Views.Login
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class UserSettingsPage : ContentPage
 	{
 		protected override void OnBindingContextChanged()
@@ -38,7 +30,7 @@ namespace Galnetro.Views.Login
 				LogoutButton.GestureRecognizers.Add(logoutTap);
 			}
 
-			SetBinding(IsBusyProperty, "UserInfoViewModel.IsBusy");
+			this.SetBinding(IsBusyProperty, "UserInfoViewModel.IsBusy");
 		}
 	}
 }

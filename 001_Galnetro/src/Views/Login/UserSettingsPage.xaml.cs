@@ -4,7 +4,6 @@ using GalaSoft.MvvmLight.Ioc;
 using Galnetro.Core.i18n;
 using Galnetro.Storage;
 using Bradelin.Common.Enums;
-using Bradelin.Mobile.Core.Behaviors;
 using Bradelin.Mobile.Core.Helpers;
 using Bradelin.Mobile.Core.Messages;
 using Bradelin.Mobile.Core.Services.Common;
@@ -24,12 +23,6 @@ namespace Galnetro.Views.Login
     {
         private UserSettingsViewModel ViewModel => BindingContext as UserSettingsViewModel;
         private bool _isInitialized = false;
-
-        public UserSettingsPage()
-        {
-            IsBusy = true;
-            InitializeComponent();
-		}
 
         private async void RegisterButton_OnClicked(object sender, EventArgs e)
         {

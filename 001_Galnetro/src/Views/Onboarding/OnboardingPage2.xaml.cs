@@ -1,5 +1,3 @@
-using Galnetro.Helper;
-using Galnetro.Service.Helper;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

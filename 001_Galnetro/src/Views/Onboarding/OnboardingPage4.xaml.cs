@@ -3,17 +3,12 @@ using System;
 using Galnetro.Views.Login;
 
 using GalaSoft.MvvmLight.Ioc;
-using Galnetro.Core.Enums;
-using Galnetro.Views.Base;
 
-using Bradelin.Mobile.Core.Resources.Styles;
-using Bradelin.Mobile.Core.Common;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Bradelin.Mobile.Core.Logging;
 using Bradelin.Mobile.Core.Logging.Enums;
-using Galnetro.Models;
 
 namespace Galnetro.Views.Onboarding
 {

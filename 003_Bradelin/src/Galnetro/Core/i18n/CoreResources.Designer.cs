@@ -48,11 +48,209 @@ namespace Galnetro.Core.i18n {
         }
         
         /// <summary>
+        ///   Looks up the localized string Api_Error_Communication.
+        /// </summary>
+        public static string Api_Error_Communication {
+            get {
+                return ResourceManager.GetString("Api_Error_Communication", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string AppIsLoading.
+        /// </summary>
+        public static string AppIsLoading {
+            get {
+                return ResourceManager.GetString("AppIsLoading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string Cancel.
+        /// </summary>
+        public static string Cancel {
+            get {
+                return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string ChangePasswordSuccess.
+        /// </summary>
+        public static string ChangePasswordSuccess {
+            get {
+                return ResourceManager.GetString("ChangePasswordSuccess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string Error.
+        /// </summary>
+        public static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string ErrorMessage.
+        /// </summary>
+        public static string ErrorMessage {
+            get {
+                return ResourceManager.GetString("ErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string ErrorTaskCanceled.
+        /// </summary>
+        public static string ErrorTaskCanceled {
+            get {
+                return ResourceManager.GetString("ErrorTaskCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string ErrorTitle.
+        /// </summary>
+        public static string ErrorTitle {
+            get {
+                return ResourceManager.GetString("ErrorTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string ExceptionUnhandledExceptionMessage.
+        /// </summary>
+        public static string ExceptionUnhandledExceptionMessage {
+            get {
+                return ResourceManager.GetString("ExceptionUnhandledExceptionMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string Info.
+        /// </summary>
+        public static string Info {
+            get {
+                return ResourceManager.GetString("Info", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string InfoTitle.
+        /// </summary>
+        public static string InfoTitle {
+            get {
+                return ResourceManager.GetString("InfoTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string IsBusyText.
+        /// </summary>
+        public static string IsBusyText {
+            get {
+                return ResourceManager.GetString("IsBusyText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string LoginIsBusy.
+        /// </summary>
+        public static string LoginIsBusy {
+            get {
+                return ResourceManager.GetString("LoginIsBusy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string MissingPermissionCamera.
+        /// </summary>
+        public static string MissingPermissionCamera {
+            get {
+                return ResourceManager.GetString("MissingPermissionCamera", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string No.
+        /// </summary>
+        public static string No {
+            get {
+                return ResourceManager.GetString("No", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up the localized string NoConnection_InternetRequired.
         /// </summary>
         public static string NoConnection_InternetRequired {
             get {
                 return ResourceManager.GetString("NoConnection_InternetRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string Ok.
+        /// </summary>
+        public static string Ok {
+            get {
+                return ResourceManager.GetString("Ok", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string RegistrationApiError.
+        /// </summary>
+        public static string RegistrationApiError {
+            get {
+                return ResourceManager.GetString("RegistrationApiError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string RegistrationSuccessful.
+        /// </summary>
+        public static string RegistrationSuccessful {
+            get {
+                return ResourceManager.GetString("RegistrationSuccessful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string SwitchEnvironmentMessage.
+        /// </summary>
+        public static string SwitchEnvironmentMessage {
+            get {
+                return ResourceManager.GetString("SwitchEnvironmentMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string Update_Success.
+        /// </summary>
+        public static string Update_Success {
+            get {
+                return ResourceManager.GetString("Update_Success", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string UpdatingUserInfo.
+        /// </summary>
+        public static string UpdatingUserInfo {
+            get {
+                return ResourceManager.GetString("UpdatingUserInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up the localized string Yes.
+        /// </summary>
+        public static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Ioc;
 using Galnetro.Core.i18n;
-using Bradelin.Mobile.Core.Messages;
 using Bradelin.Mobile.Core.Services.Common;
 using Bradelin.Mobile.Core.Services.Exceptions;
 using Bradelin.Mobile.Modules.Login.Api;
@@ -66,7 +65,6 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
                     return;
                 }
 
-                MessagingCenter.Send(new NewAuthTokenMessage(result.AccessToken), nameof(NewAuthTokenMessage));
                 Login1Database.Instance.UpdateLastLoginCredentials(Email, Password);
                 IsLoggedOn = true;
             }
