@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion.ListView.XForms.SfListView: one row per item of ItemsSource, made by ItemTemplate
-// (a BindableLayout), so each row is a real child on the screen.
+// (a BindableLayout), so each row is a real child on the screen. A Grid with a row per item, since callers
+// set Grid properties such as RowSpacing on it.
 using System.Collections;
 using Xamarin.Forms;
 
@@ -12,8 +13,15 @@ namespace Syncfusion.ListView.XForms
         Multiple
     }
 
-    public class SfListView : StackLayout
+    public class SfListView : Grid
     {
+        protected override void OnChildAdded(Element child)
+        {
+            base.OnChildAdded(child);
+            if (child is View view)
+                SetRow(view, Children.IndexOf(view));
+        }
+
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(
             nameof(ItemsSource), typeof(IEnumerable), typeof(SfListView),
             propertyChanged: (b, o, n) => BindableLayout.SetItemsSource(b, (IEnumerable)n));
