@@ -225,6 +225,14 @@ app.MapPost("/api/App/RegisterPushDevice", (HttpRequest r, PushDevice q) =>
     return Done("Push device registered.");
 });
 
+app.MapGet("/api/App/PushDevices", (HttpRequest r) =>
+{
+    if (Auth(r) is not { } a)
+        return Denied();
+    lock (gate)
+        return Results.Ok(a.PushDevices.ToList());
+});
+
 app.MapGet("/api/System/Version", (HttpRequest r) =>
 {
     var v = typeof(Account).Assembly.GetName().Version;

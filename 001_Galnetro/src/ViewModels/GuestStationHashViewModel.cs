@@ -88,7 +88,7 @@ namespace Galnetro.ViewModels
         protected override async Task<GuestWarning> GetWarning()
         {
             var warning = await Guest1Database.Instance.GetGuestWarningAsync();
-            if (warning != null && warning.Hash == _stationIdentifier)
+            if (warning != null && warning.Hash != _stationIdentifier)
             {
                 return null;
             }
