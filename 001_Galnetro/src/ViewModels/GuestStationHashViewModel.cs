@@ -58,12 +58,13 @@ namespace Galnetro.ViewModels
             };
 
             var result = await SimpleIoc.Default.GetInstance<IGuestModuleApiClient>().RestaurantCheckInWithHashAsync(checkInData);
-            CheckInIdentifier = result.Data.CheckInId;
             if (!result.Success)
             {
                 await SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(result.Message, I18n.TranslationResources.Error);
+                return;
             }
-            
+
+            CheckInIdentifier = result.Data.CheckInId;
         }
 
         protected override async Task StoreCheckInLocal()
@@ -88,7 +89,7 @@ namespace Galnetro.ViewModels
         protected override async Task<GuestWarning> GetWarning()
         {
             var warning = await Guest1Database.Instance.GetGuestWarningAsync();
-            if (warning != null && warning.Hash == _stationIdentifier)
+            if (warning != null && warning.Hash != _stationIdentifier)
             {
                 return null;
             }

@@ -248,9 +248,16 @@ namespace Galnetro.Stubs.Phone
             if (named && tappable != null)
                 return tappable;
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-                if (FindTapTarget(child, text, tappable) is Element found)
+                if (!Covered(child) && FindTapTarget(child, text, tappable) is Element found)
                     return found;
             return null;
         }
+
+        /// <summary>A grid child that a later visible sibling taking touches (a scroll view, a button or an element
+        /// with a tap gesture) lies over entirely, as the check-in popup over the station page: the touch ends there.</summary>
+        static bool Covered(Element child) => child.Parent is Grid grid && child is View v
+            && grid.Children.SkipWhile(c => c != v).Skip(1).Any(c => c.IsVisible && !c.InputTransparent && (c is ScrollView || c is Button || IsTappable(c))
+                && Grid.GetRow(c) <= Grid.GetRow(v) && Grid.GetRow(v) + Grid.GetRowSpan(v) <= Grid.GetRow(c) + Grid.GetRowSpan(c)
+                && Grid.GetColumn(c) <= Grid.GetColumn(v) && Grid.GetColumn(v) + Grid.GetColumnSpan(v) <= Grid.GetColumn(c) + Grid.GetColumnSpan(c));
     }
 }
