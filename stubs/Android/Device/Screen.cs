@@ -253,10 +253,10 @@ namespace Galnetro.Stubs.Phone
             return null;
         }
 
-        /// <summary>A grid child that a later visible sibling taking touches (a scroll view, a button or an element
-        /// with a tap gesture) lies over entirely, as the check-in popup over the station page: the touch ends there.</summary>
+        /// <summary>A grid child that a later visible scroll view lies over entirely, as the check-in popup over the
+        /// station page: the scroll view takes the touch.</summary>
         static bool Covered(Element child) => child.Parent is Grid grid && child is View v
-            && grid.Children.SkipWhile(c => c != v).Skip(1).Any(c => c.IsVisible && !c.InputTransparent && (c is ScrollView || c is Button || IsTappable(c))
+            && grid.Children.SkipWhile(c => c != v).Skip(1).Any(c => c is ScrollView && c.IsVisible && !c.InputTransparent
                 && Grid.GetRow(c) <= Grid.GetRow(v) && Grid.GetRow(v) + Grid.GetRowSpan(v) <= Grid.GetRow(c) + Grid.GetRowSpan(c)
                 && Grid.GetColumn(c) <= Grid.GetColumn(v) && Grid.GetColumn(v) + Grid.GetColumnSpan(v) <= Grid.GetColumn(c) + Grid.GetColumnSpan(c));
     }
