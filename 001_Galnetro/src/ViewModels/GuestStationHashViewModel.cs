@@ -58,12 +58,13 @@ namespace Galnetro.ViewModels
             };
 
             var result = await SimpleIoc.Default.GetInstance<IGuestModuleApiClient>().RestaurantCheckInWithHashAsync(checkInData);
-            CheckInIdentifier = result.Data.CheckInId;
             if (!result.Success)
             {
                 await SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(result.Message, I18n.TranslationResources.Error);
+                return;
             }
-            
+
+            CheckInIdentifier = result.Data.CheckInId;
         }
 
         protected override async Task StoreCheckInLocal()

@@ -248,9 +248,16 @@ namespace Galnetro.Stubs.Phone
             if (named && tappable != null)
                 return tappable;
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-                if (FindTapTarget(child, text, tappable) is Element found)
+                if (!Covered(child) && FindTapTarget(child, text, tappable) is Element found)
                     return found;
             return null;
         }
+
+        /// <summary>A grid child that a later visible scroll view lies over entirely, as the check-in popup over the
+        /// station page: the scroll view takes the touch.</summary>
+        static bool Covered(Element child) => child.Parent is Grid grid && child is View v
+            && grid.Children.SkipWhile(c => c != v).Skip(1).Any(c => c is ScrollView && c.IsVisible && !c.InputTransparent
+                && Grid.GetRow(c) <= Grid.GetRow(v) && Grid.GetRow(v) + Grid.GetRowSpan(v) <= Grid.GetRow(c) + Grid.GetRowSpan(c)
+                && Grid.GetColumn(c) <= Grid.GetColumn(v) && Grid.GetColumn(v) + Grid.GetColumnSpan(v) <= Grid.GetColumn(c) + Grid.GetColumnSpan(c));
     }
 }
