@@ -19,7 +19,7 @@ var stations = data["Stations"].AsArray().Select(s => s.AsObject()).ToList();
 var accounts = data["Users"].AsArray().Select(u => new Account
 {
     Login = (string)u["Email"], Email = (string)u["Email"], Password = (string)u["Password"],
-    Firstname = (string)u["Firstname"], Lastname = (string)u["Lastname"], Phone = (string)u["Phone"]
+    Firstname = (string)u["Firstname"], Lastname = (string)u["Lastname"], Phone = (string)u["Phone"], IsBetaTester = (bool?)u["IsBetaTester"] == true
 }).ToList();
 var menus = stations.Where(s => s["Menu"] != null).ToDictionary(Sid, s => Pdf(s["Menu"].AsArray().Select(p => p.AsArray().Select(l => (string)l).ToArray())));
 var tokens = new Dictionary<string, (Account Account, DateTime Expires)>();
@@ -37,7 +37,7 @@ IResult Denied() => Results.Json(new { Message = "Authorization has been denied 
 IResult Bad(string message, int status = 400) => Results.Json(new { Message = message }, statusCode: status);
 IResult Done(string message) => Results.Ok(new { Message = message });
 IResult OAuthError(string error, string description) => Results.Json(new Dictionary<string, string> { ["error"] = error, ["error_description"] = description }, statusCode: 400);
-object UserInfo(Account a) => new { a.UserId, a.Email, a.Firstname, a.Lastname, a.Phone, HasRegistered = !a.IsAnonymous, a.IsAnonymous, IsPasswordChangeSupported = !a.IsAnonymous };
+object UserInfo(Account a) => new { a.UserId, a.Email, a.Firstname, a.Lastname, a.Phone, HasRegistered = !a.IsAnonymous, a.IsAnonymous, IsPasswordChangeSupported = !a.IsAnonymous, a.IsBetaTester };
 
 IResult Station(JsonObject s, HttpRequest r)
 {
@@ -291,7 +291,7 @@ class Account
 {
     public Guid UserId = Guid.NewGuid();
     public string Login, Email, Password, Firstname, Lastname, Phone;
-    public bool IsAnonymous;
+    public bool IsAnonymous, IsBetaTester;
     public HashSet<PushDevice> PushDevices = new();
 }
 

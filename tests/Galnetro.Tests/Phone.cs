@@ -90,7 +90,7 @@ namespace Galnetro.Tests
             var dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "Galnetro.sln")))
                 dir = Path.GetDirectoryName(dir);
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
             return Path.Combine(dir, "stubs", project, "bin", configuration, "net10.0", project + ".dll");
         }
 

@@ -31,10 +31,11 @@ namespace Galnetro.Views.Onboarding
                 BusyIndicator.IsBusy = true;
 
                 var loginViewModel = SimpleIoc.Default.GetInstance<Bradelin.Mobile.Modules.Login.Services.IUserInfoService>().GetLoginViewModel();
-                // Set before the push, so the login page opens with its view model already busy.
+                // Set before the page change, so the login page opens with its view model already busy.
                 loginViewModel.IsBusy = true;
 
-                await Navigation.PushAsync(new LoginPage { BindingContext = loginViewModel }, false);
+                // The login page replaces the onboarding pages, so it is the root that registration and back return to.
+                Application.Current.MainPage = new NavigationPage(new LoginPage { BindingContext = loginViewModel });
             }
             catch (Exception ex)
             {

@@ -158,6 +158,13 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
             _vendorApiKey = vendorApiKey;
 
             LogoutCommand = new Command(ExecuteLogoutCommand, CanExecuteLogoutCommand);
+
+            // the next sign-in, the automatic one too, uses the new password
+            UserInfoViewModel.PasswordChanged += () =>
+            {
+                if (Login1Database.Instance.TryGetLastLoginCredentials(out var username, out var _))
+                    Login1Database.Instance.UpdateLastLoginCredentials(username, UserInfoViewModel.NewPassword);
+            };
         }
 
         #endregion CTor

@@ -6,6 +6,7 @@ using Galnetro.Core.i18n;
 using Bradelin.Mobile.Core.Services.Common;
 using Bradelin.Mobile.Core.Services.Exceptions;
 using Bradelin.Mobile.Modules.Login.Api;
+using Bradelin.Mobile.Modules.Login.Services;
 using Bradelin.Mobile.Modules.Login.Storage;
 using Xamarin.Forms;
 
@@ -53,6 +54,8 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
         {
             try
             {
+                // a new sign-in: IsLoggedOn must change to true again for the login to be finished
+                IsLoggedOn = false;
                 IsBusy = true;
                 IsBusyText = CoreResources.LoginIsBusy;
 
@@ -66,6 +69,8 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
                 }
 
                 Login1Database.Instance.UpdateLastLoginCredentials(Email, Password);
+                // signed in with an account; AnonymousLoginViewModel and the auto login set it again for the device's login
+                SimpleIoc.Default.GetInstance<IUserInfoService>().IsAnonymous = false;
                 IsLoggedOn = true;
             }
             catch (Exception ex)

@@ -1,4 +1,4 @@
-// Stand-in for Syncfusion.XForms.Buttons (ToggleButton, SfCheckBox): shows its Text in a Label and toggles
+// Stand-in for Syncfusion.Buttons.XForms (ToggleButton, SfCheckBox): shows its Text in a Label and toggles
 // IsChecked when tapped.
 using System;
 using Xamarin.Forms;
