@@ -19,11 +19,8 @@ namespace Galnetro.Tests
             _server = server;
         }
 
-        static string[] SignedIn(params string[] steps) => new[]
-        {
-            "tap Continue", "tap Continue", "tap Continue", "tap Let's start", "wait LoginPage", "tap Log in",
-            "type Email anna@example.com", "type Password Secret123", "tap Log in", "wait GuestStationListPage"
-        }.Concat(steps).ToArray();
+        static string[] SignedIn(params string[] steps) =>
+            Steps.Onboarding.Then(Steps.SignIn("anna@example.com", "Secret123")).Then(steps);
 
         static string[] Scan(string code, params string[] steps) =>
             new[] { "wait GuestStationListPage", "tap Check in", "scan " + code, "wait Remember my details" }.Concat(steps).ToArray();

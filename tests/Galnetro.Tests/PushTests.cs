@@ -20,12 +20,8 @@ namespace Galnetro.Tests
         const string Disabled = "Notifications are turned off.";
         const string Page = "=== GuestStationPage";
 
-        static readonly string[] SignIn =
-        {
-            "tap Continue", "tap Continue", "tap Continue", "tap Let's start",
-            "wait LoginPage", "tap Log in", "type Email anna@example.com", "type Password Secret123", "tap Log in",
-            "wait GuestStationListPage", "sleep 1000",
-        };
+        static readonly string[] SignIn = Galnetro.Tests.Steps.Onboarding
+            .Then(Galnetro.Tests.Steps.SignIn("anna@example.com", "Secret123")).Then("sleep 1000");
 
         readonly ApiServer _server;
 
