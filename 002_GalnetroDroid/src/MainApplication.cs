@@ -112,13 +112,21 @@ namespace Galnetro.Droid
 
             // The token is read again from Firebase rather than taken from the event. It is
             // committed synchronously to the app-private preferences under "registrationId".
-            var token = (await FirebaseInstanceId.Instance.GetInstanceId().AsAsync<IInstanceIdResult>()).Token;
-            LogService.Instance.LogInfo("Refreshed token");
+            // This is async void, so a failed lookup is caught and logged here.
+            try
+            {
+                var token = (await FirebaseInstanceId.Instance.GetInstanceId().AsAsync<IInstanceIdResult>()).Token;
+                LogService.Instance.LogInfo("Refreshed token");
 
-            var prefs = GetSharedPreferences(global::Android.App.Application.Context.PackageName, FileCreationMode.Private);
-            var editor = prefs.Edit();
-            editor.PutString("registrationId", token);
-            editor.Commit();
+                var prefs = GetSharedPreferences(global::Android.App.Application.Context.PackageName, FileCreationMode.Private);
+                var editor = prefs.Edit();
+                editor.PutString("registrationId", token);
+                editor.Commit();
+            }
+            catch (Exception e)
+            {
+                LogService.Instance.LogError(e);
+            }
         }
 
         public override void OnCreate()

@@ -10,6 +10,7 @@ namespace Galnetro.Tests
         const string Sole = "http://127.0.0.1:5080/guest?scope=Sofa1GuestRegistration&sid=5b0f6c1e-2a47-4d8e-9c3b-7e1a2f4d6c80&tid=3";
         const string Hafenblick = "http://127.0.0.1:5080/guest?hash=Hk7Rq2Zt9WmX";
         const string Lindenhof = "http://127.0.0.1:5080/guest?scope=Sofa1GuestRegistration&sid=c4a19e5d-3f28-47b6-a0d1-6e8b2c5f7a13&tid=1";
+        const string SoleTable99 = "http://127.0.0.1:5080/guest?scope=Sofa1GuestRegistration&sid=5b0f6c1e-2a47-4d8e-9c3b-7e1a2f4d6c80&tid=99";
         const string SolePrivacy = "check I agree that Sole Gastro GmbH stores my details for Trattoria Sole.";
 
         private readonly ApiServer _server;
@@ -63,6 +64,13 @@ namespace Galnetro.Tests
             Assert.Contains("alert: Check in | You are checked in at Trattoria Sole.", second);
 
             Assert.Contains("entry: Phone * = \n", phone.Run(Scan(Sole)));
+
+            // a check-in the server refuses keeps the form and the stored check-in
+            var refused = After(phone.Run(Scan(SoleTable99, "type First name * Anna", "type Last name * Berg", "type Phone * 0660 1234567",
+                SolePrivacy, "tap Check in", "wait alert:", "answer OK", "sleep 500", "back", "wait GuestStationListPage")), "tap Check in");
+            Steps.InOrder(refused, "alert: Error | Table 99 does not exist at Trattoria Sole.", "> answer OK\n=== GuestStationPage",
+                "button: Cancel", "label: You are checked in at Trattoria Sole.");
+            Assert.Equal(2, refused.Split("\nalert:").Length);
         }
 
         [Theory]
@@ -88,9 +96,12 @@ namespace Galnetro.Tests
         public void Menu_ShowsPdfOrSaysThereIsNone(string code, string expected)
         {
             using var phone = new Phone(_server);
-            var screen = phone.Run(SignedIn(Scan(code, "tap Cancel", "answer Yes", "tap Menu", "wait " + expected, "back", "wait GuestStationPage")));
+            var screen = phone.Run(SignedIn(Scan(code, "tap Cancel", "answer Yes", "tap Menu", "wait " + expected, "back", "wait GuestStationPage",
+                "tap Check in", "scan Table 7", "wait alert:")));
             Assert.Contains(expected, After(screen, "tap Menu"));
             Assert.Contains("=== GuestStationPage", After(screen, "back"));
+            // back from the menu, the station page still hears its scanner
+            Assert.Contains("alert: Error | This QR code is not supported.", After(screen, "scan Table 7"));
         }
     }
 }

@@ -20,6 +20,8 @@ namespace Galnetro.I18n
 
                 if (!string.IsNullOrEmpty(stationTypeTranslation))
                     result = stationTypeTranslation;
+                else
+                    result = TranslationResources.ResourceManager.GetString(resourceKey);
             }
             catch (Exception)
             {

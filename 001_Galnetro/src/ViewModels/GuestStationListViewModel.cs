@@ -219,6 +219,7 @@ namespace Galnetro.ViewModels
                 {
                     BindingContext = new GuestStationLegacyViewModel(_checkedInStationId.Value, null, false, result.Data, regDetails)
                 });
+                IsBusy = false;
             }
             catch (Exception e)
             {
@@ -250,6 +251,7 @@ namespace Galnetro.ViewModels
                 {
                     BindingContext = new GuestStationHashViewModel(_stationIdentifier, null, false, result.Data, regDetails)
                 });
+                IsBusy = false;
             }
             catch (Exception e)
             {

@@ -338,7 +338,16 @@ namespace Galnetro.ViewModels
                     throw new ArgumentNullException(GuestRegistrationDetails.GuestNotes);
                 }
 
+                var wasCheckedIn = CanCheckout;
+                CanCheckout = false;
                 await CheckInAsync();
+
+                // A refused check-in (CheckInAsync showed why) sets no check-in id: keep the form and the stored check-in
+                if (!CanCheckout)
+                {
+                    CanCheckout = wasCheckedIn;
+                    return;
+                }
 
                 //Store registration details
                 GuestRegistrationDetails.StoreRegistrationDetails.Execute(null);
@@ -414,7 +423,7 @@ namespace Galnetro.ViewModels
             IsBusy = true;
             try
             {
-                var client = new WebClient();
+                using var client = new WebClient();
                 var downloadedData = await client.DownloadDataTaskAsync(new Uri(Model.Url1));
                 PdfDocumentStream = new MemoryStream(downloadedData);
 

@@ -5,6 +5,7 @@ using Galnetro.ViewModels;
 using Bradelin.Mobile.Core;
 using Bradelin.Mobile.Core.Logging;
 using Bradelin.Mobile.Core.Logging.Enums;
+using Bradelin.Mobile.Core.Services.Exceptions;
 using System;
 using Galnetro.I18n;
 using GalaSoft.MvvmLight.Ioc;
@@ -29,10 +30,17 @@ namespace Galnetro.Views
             ViewModel.IsBusyText = message.IsBusyText;
         }
 
-        void TestCheckInButton_OnClicked(object sender, EventArgs e)
+        async void TestCheckInButton_OnClicked(object sender, EventArgs e)
         {
             var guestRegistrationService = SimpleIoc.Default.GetInstance<IGuestRegistrationService>();
-            guestRegistrationService.CheckInAsync("https://guestregistration.example?scope=Sofa1GuestRegistration&sid=739ce420-cde1-46b1-b864-17ad1877d17d&tid=2513", new GuestStationPage());
+            try
+            {
+                await guestRegistrationService.CheckInAsync("https://guestregistration.example?scope=Sofa1GuestRegistration&sid=739ce420-cde1-46b1-b864-17ad1877d17d&tid=2513", new GuestStationPage());
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.Log(ex, true);
+            }
         }
 
         protected override async void OnAppearing()

@@ -80,6 +80,9 @@ namespace Galnetro.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // OnDisappearing unsubscribes when another page covers this one
+            MessagingCenter.Unsubscribe<ScannerClosedMessage>(this, "ScannerClosedMessage");
+            MessagingCenter.Subscribe<ScannerClosedMessage>(this, "ScannerClosedMessage", Scanner_OnClosed);
             ViewModel.IsBusy = false;
         }
 

@@ -21,7 +21,7 @@ namespace Bradelin.Common
                 {
                     var x = item.Split('=');
                     var name = x[0];
-                    var value = x[1];
+                    var value = x.Length > 1 ? x[1] : string.Empty;
 
                     if (name.Equals("scope", StringComparison.CurrentCultureIgnoreCase))
                     {

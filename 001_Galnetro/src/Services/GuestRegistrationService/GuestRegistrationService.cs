@@ -65,6 +65,8 @@ namespace Galnetro.Services.GuestRegistrationService
                     catch (Exception ex)
                     {
                         ExceptionHandler.Log(ex);
+                        IsBusy(false);
+                        throw;
                     }
 
                     break;
@@ -90,6 +92,8 @@ namespace Galnetro.Services.GuestRegistrationService
                     catch (Exception ex)
                     {
                         ExceptionHandler.Log(ex);
+                        IsBusy(false);
+                        throw;
                     }
 
                     break;

@@ -91,10 +91,8 @@ namespace Galnetro.Services.QrCodeScannerService
                 // no QR code returned
                 if (string.IsNullOrEmpty(e.ScannedCode))
                 {
-                    MessagingCenter.Send(new ScannerClosedMessage(_scanRequestId)
-                    {
-                        IsAborted = true
-                    }, nameof(ScannerClosedMessage));                    
+                    // the finally block sends it
+                    message.IsAborted = true;
                     return;
                 }
 

@@ -144,13 +144,18 @@ namespace Galnetro.Views.Login
                     BindingContext = restaurantViewModel
                 });
 
+                // OnDisappearing kept the handlers for this push; a later login page (after logout) brings its own
+                ViewModel.LoginCompleted -= ViewModel_LoginCompleted;
+                ViewModel.LoginFailed -= ViewModel_LoginFailed;
+
                 ViewModel.UpLoginViewModel.Password = string.Empty;
                 ViewModel.UpLoginViewModel.RememberMe = true;
 
                 ResetPage();
             }
-            catch
+            catch (Exception ex)
             {
+                ex.Log();
                 IsBusy = false;
             }
             finally

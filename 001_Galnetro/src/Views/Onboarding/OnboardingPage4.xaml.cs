@@ -40,6 +40,7 @@ namespace Galnetro.Views.Onboarding
             catch (Exception ex)
             {
                 LogService.Instance.LogError(ex, EnLogSource.UI);
+                BusyIndicator.IsBusy = false;
             }
         }
     }

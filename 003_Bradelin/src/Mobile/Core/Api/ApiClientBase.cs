@@ -112,7 +112,7 @@ namespace Bradelin.Mobile.Core.Api
                 {
                     if (paramString.Length > 0)
                         paramString.Append("&");
-                    paramString.AppendFormat("{0}={1}", prop.Name, Convert.ToString(prop.GetValue(param), CultureInfo.InvariantCulture));
+                    paramString.AppendFormat("{0}={1}", prop.Name, Uri.EscapeDataString(Convert.ToString(prop.GetValue(param), CultureInfo.InvariantCulture) ?? string.Empty));
                 }
                 url = $"{url}?{paramString.ToString()}";
             }
@@ -146,6 +146,11 @@ namespace Bradelin.Mobile.Core.Api
             else
             {
                 result = await response.Content.ReadAsAsync<GetResultContract<TEntity>>();
+                if (result == null)
+                {
+                    result = new GetResultContract<TEntity>();
+                    result.ExceptionMessage = string.Format(CoreResources.Api_Error_Communication, (int)response.StatusCode, response.StatusCode);
+                }
                 Log($"API GET Exception: {requestUrl} exception: {result.Message}", client);
             }
             result.StatusCode = response.StatusCode;
@@ -177,6 +182,10 @@ namespace Bradelin.Mobile.Core.Api
             {
                 result = await response.Content.ReadAsAsync<GetODataResultContract<TEntity>>();
                 Log($"API GET ODATA Exception: {requestUrl} exception: {result?.Message}", client);
+            }
+            if (result == null)
+            {
+                result = new GetODataResultContract<TEntity>();
             }
             result.StatusCode = response.StatusCode;
             client.Dispose();
@@ -235,6 +244,8 @@ namespace Bradelin.Mobile.Core.Api
                 if (message == "[]" || message == "{}")
                 {
                     result = Activator.CreateInstance<TResult>();
+                    result.StatusCode = response.StatusCode;
+                    client.Dispose();
                     return result;
                 }
                 result = await response.Content.ReadAsAsync<TResult>();
@@ -389,7 +400,7 @@ namespace Bradelin.Mobile.Core.Api
 
         protected async Task<TResult> ExecutePutActionAsync<TResult>(string method, string itemUrl) where TResult : ResultContract
         {
-            return await ExecutePutActionAsync<TResult, string>(method, itemUrl, "{}");
+            return await ExecutePutActionAsync<TResult, object>(method, itemUrl, new object());
         }
 
         protected async Task<bool> ExecutePutActionAsync(string method, string itemUrl)
@@ -397,7 +408,7 @@ namespace Bradelin.Mobile.Core.Api
             var client = CreateHttpClient();
 
             string requestUrl = $"{method}/{itemUrl}";
-            var response = await client.PutAsJsonAsync(requestUrl, "{}");
+            var response = await client.PutAsJsonAsync(requestUrl, new object());
             await Log(response.Content, client);
             var statusCode = response.StatusCode;
             client.Dispose();

@@ -19,6 +19,8 @@ namespace Bradelin.Mobile.Core.Extensions
 		{
             // Registering twice adds a second lambda, so later items get the handler twice and
             // each change is reported twice.
+            // Items that got the handler: a Reset (Clear) names no old items, so they are detached from this list.
+            var attached = new System.Collections.Generic.List<ViewModelBase>();
             collection.CollectionChanged += (sender, args) =>
             {
                 switch (args.Action)
@@ -31,6 +33,7 @@ namespace Bradelin.Mobile.Core.Extensions
                             foreach (ViewModelBase content in args.NewItems.OfType<ViewModelBase>())
                             {
                                 content.PropertyChanged += handler;
+                                attached.Add(content);
                             }
                         }
                         break;
@@ -40,6 +43,7 @@ namespace Bradelin.Mobile.Core.Extensions
                             foreach (ViewModelBase content in args.OldItems.OfType<ViewModelBase>())
                             {
                                 content.PropertyChanged -= handler;
+                                attached.Remove(content);
                             }
 
                         }
@@ -52,6 +56,7 @@ namespace Bradelin.Mobile.Core.Extensions
                             foreach (ViewModelBase content in args.OldItems.OfType<ViewModelBase>())
                             {
                                 content.PropertyChanged -= handler;
+                                attached.Remove(content);
                             }
                         }
 
@@ -60,6 +65,7 @@ namespace Bradelin.Mobile.Core.Extensions
                             foreach (ViewModelBase content in args.NewItems.OfType<ViewModelBase>())
                             {
                                 content.PropertyChanged += handler;
+                                attached.Add(content);
                             }
                         }
                         break;
@@ -71,6 +77,11 @@ namespace Bradelin.Mobile.Core.Extensions
                                 content.PropertyChanged -= handler;
                             }
                         }
+                        foreach (ViewModelBase content in attached)
+                        {
+                            content.PropertyChanged -= handler;
+                        }
+                        attached.Clear();
                         break;
                     //Move only reorders items, so no handlers change
                     case System.Collections.Specialized.NotifyCollectionChangedAction.Move:

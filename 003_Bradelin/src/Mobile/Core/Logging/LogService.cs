@@ -82,15 +82,23 @@ namespace Bradelin.Mobile.Core.Logging
 				return;
 			}
 
-			var logsFromStorage = await storage.GetLogsFromStorage();
-			lock (this._syncLogEntries)
+			try
 			{
-				// Loaded entries are appended after any already in memory. Each stored item must
-				// be an AppLogEntry or the cast throws.
-				foreach (var logItem in logsFromStorage)
+				var logsFromStorage = await storage.GetLogsFromStorage();
+				lock (this._syncLogEntries)
 				{
-					this._logEntries.Add((AppLogEntry)logItem);
+					// Loaded entries are appended after any already in memory. Each stored item must
+					// be an AppLogEntry or the cast throws, and the load stops there.
+					foreach (var logItem in logsFromStorage)
+					{
+						this._logEntries.Add((AppLogEntry)logItem);
+					}
 				}
+			}
+			catch (Exception ex)
+			{
+				// async void: an exception left here would end the app
+				this.LogError(ex);
 			}
 		}
 

@@ -25,8 +25,8 @@ namespace Bradelin.Mobile.Core.ViewModels
 
 
         /// <summary>
-        /// Created on first use. InvalidateCommands refreshes only the RelayCommand and
-        /// AsyncCommand entries in this list.
+        /// Created on first use. InvalidateCommands refreshes the RelayCommand and AsyncCommand
+        /// entries in this list, with or without an object parameter.
         /// </summary>
         [JsonIgnore]
         public List<ICommand> Commands => _commands ?? (_commands = new List<ICommand>());
@@ -148,6 +148,8 @@ namespace Bradelin.Mobile.Core.ViewModels
         {
             foreach (var command in Commands.OfType<RelayCommand>()) { command.RaiseCanExecuteChanged(); }
             foreach (var command in Commands.OfType<AsyncCommand>()) { command.RaiseCanExecuteChanged(); }
+            foreach (var command in Commands.OfType<RelayCommand<object>>()) { command.RaiseCanExecuteChanged(); }
+            foreach (var command in Commands.OfType<AsyncCommand<object>>()) { command.RaiseCanExecuteChanged(); }
             OnCommandsInvalidated();
         }
 
@@ -170,6 +172,7 @@ namespace Bradelin.Mobile.Core.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 Services.Exceptions.ExceptionHandler.Log(ex, alertException);
             }
         }

@@ -33,8 +33,6 @@ namespace Bradelin.Mobile.Core.Services.Exceptions
         {
             LogService.Instance.LogError(ex, EnLogSource.System);
 
-            LogService.Instance.LogError(ex, EnLogSource.System);
-
             if (IsLogException)
             {
                 System.Console.WriteLine(ex);

@@ -42,7 +42,7 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
 
         private bool CanExecuteForgotPasswordCommand()
         {
-            return Email?.Length != 0;
+            return !string.IsNullOrEmpty(Email);
         }
 
         private async void ExecuteForgotPasswordCommand()
