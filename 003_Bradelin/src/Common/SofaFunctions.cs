@@ -15,13 +15,13 @@ namespace Bradelin.Common
             {
                 var uri = new Uri(qrCode);
                 
-                var p = uri.Query.Substring(1).Split('&');
+                var queryParameters = uri.Query.Substring(1).Split('&');
 
-                foreach (var item in p)
+                foreach (var item in queryParameters)
                 {
-                    var x = item.Split('=');
-                    var name = x[0];
-                    var value = x.Length > 1 ? x[1] : string.Empty;
+                    var nameAndValue = item.Split('=');
+                    var name = nameAndValue[0];
+                    var value = nameAndValue.Length > 1 ? nameAndValue[1] : string.Empty;
 
                     if (name.Equals("scope", StringComparison.CurrentCultureIgnoreCase))
                     {

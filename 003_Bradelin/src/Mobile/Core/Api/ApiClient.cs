@@ -88,7 +88,7 @@ namespace Bradelin.Mobile.Core.Api
 
         private async Task<ApiInformationDto> LoadApiInformation()
         {
-            var result = await ExecuteGetActionAsync<ApiInformationDto>("api/System/Version"); ;
+            var result = await ExecuteGetActionAsync<ApiInformationDto>("api/System/Version");
 
             if (!result.Success)
             {

@@ -114,7 +114,7 @@ namespace Bradelin.Mobile.Core.Api
                         paramString.Append("&");
                     paramString.AppendFormat("{0}={1}", prop.Name, Uri.EscapeDataString(Convert.ToString(prop.GetValue(param), CultureInfo.InvariantCulture) ?? string.Empty));
                 }
-                url = $"{url}?{paramString.ToString()}";
+                url = $"{url}?{paramString}";
             }
             return ExecuteGetActionAsync<TEntity>(url);
         }
@@ -138,7 +138,6 @@ namespace Bradelin.Mobile.Core.Api
             }
             else if (response.StatusCode == HttpStatusCode.NotFound || response.StatusCode == HttpStatusCode.ServiceUnavailable)
             {
-                result = new GetResultContract<TEntity>();
                 result.StatusCode = response.StatusCode;
                 result.ExceptionMessage = string.Format(CoreResources.Api_Error_Communication, (int)response.StatusCode, response.StatusCode);
                 Log($"API GET Exception: {requestUrl} exception: {result.ExceptionMessage}", client);
@@ -305,10 +304,10 @@ namespace Bradelin.Mobile.Core.Api
             {
                 try
                 {
-                    var ctResult = await response.Content.ReadAsAsync<ResultContract>();
-                    if (ctResult != null)
+                    var errorContract = await response.Content.ReadAsAsync<ResultContract>();
+                    if (errorContract != null)
                     {
-                        result = new PostResultContract<TResultData>{Message = ctResult.Message};
+                        result = new PostResultContract<TResultData>{Message = errorContract.Message};
                     }
                 }
                 catch (Exception e)
@@ -341,10 +340,10 @@ namespace Bradelin.Mobile.Core.Api
             {
                 try
                 {
-                    var ctResult = await response.Content.ReadAsAsync<ResultContract>();
-                    if (ctResult != null)
+                    var errorContract = await response.Content.ReadAsAsync<ResultContract>();
+                    if (errorContract != null)
                     {
-                        result = new PutResultContract<TResultData> { Message = ctResult.Message };
+                        result = new PutResultContract<TResultData> { Message = errorContract.Message };
                     }
                 }
                 catch (Exception e)

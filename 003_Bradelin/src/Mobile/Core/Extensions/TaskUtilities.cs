@@ -11,11 +11,11 @@ namespace Bradelin.Mobile.Core.Extensions
         public static async Task<T> WithTimeout<T>(this Task<T> task, int timeoutInMilliseconds)
         {
             // After a timeout the original task keeps running; it is not cancelled.
-            var response = await Task.WhenAny(task, Task.Delay(timeoutInMilliseconds)).ConfigureAwait(false);
+            var firstCompleted = await Task.WhenAny(task, Task.Delay(timeoutInMilliseconds)).ConfigureAwait(false);
             // Task.Delay is a plain Task, so only the original task matches Task<T>. On timeout
             // callers get default(T), the same value a task returning default would give. A
             // faulted task rethrows through Result as AggregateException.
-            return response is Task<T> ? task.Result : default(T);
+            return firstCompleted is Task<T> ? task.Result : default(T);
         }
 
         public static Task<T> WithTimeout<T>(this Task<T> task, TimeSpan timeout)

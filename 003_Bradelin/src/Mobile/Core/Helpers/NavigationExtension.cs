@@ -66,7 +66,7 @@ namespace Bradelin.Mobile.Core.Helpers
                                     }
                                 }
                             }
-                            return navigation.PopAsync(false); ;
+                            return navigation.PopAsync(false);
                         }
                     }
                 }
@@ -99,7 +99,7 @@ namespace Bradelin.Mobile.Core.Helpers
         /// </summary>
         public static bool IsTopPageTypeOf(this INavigation navigation, Type type)
         {
-            return navigation.NavigationStack.LastOrDefault()?.GetType() == type ? true : false;
+            return navigation.NavigationStack.LastOrDefault()?.GetType() == type;
         }
     }
 }

@@ -215,26 +215,26 @@ namespace Bradelin.Mobile.Core.Logging
 
 			// Milliseconds since the previous console line and since the first one, e.g. lines at
 			// 10:00:00.000 and 10:00:00.250 give a diff of 250.
-			var diff = now.Subtract(this._lastLog).TotalMilliseconds;
-			var diff2 = now.Subtract(this._firstLog).TotalMilliseconds;
+			var msSinceLastLog = now.Subtract(this._lastLog).TotalMilliseconds;
+			var msSinceFirstLog = now.Subtract(this._firstLog).TotalMilliseconds;
 
 			// Frame 0 is this method and frame 1 is Log, so frame 2 is whoever called Log, which
 			// is the wrapper such as LogInfo when one is used.
-			var stackTrace = new StackTrace().GetFrame(2);
-			var callingMethod = stackTrace != null ? stackTrace.GetMethod().Name : "";
+			var callerFrame = new StackTrace().GetFrame(2);
+			var callingMethod = callerFrame != null ? callerFrame.GetMethod().Name : "";
 
 			// Printed in UTC, while the diffs use local time.
-			var dateFormatHelper = DateTime.UtcNow.ToString(@"yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+			var timestamp = DateTime.UtcNow.ToString(@"yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
 
 			if (this.LogOutputVariant == EnLogOutputVariant.Console)
 			{
-				var stopWatchInfo = this.IsStopWatching ? $"{dateFormatHelper} Diff: {diff}/{diff2} - " : "";
+				var stopWatchInfo = this.IsStopWatching ? $"{timestamp} Diff: {msSinceLastLog}/{msSinceFirstLog} - " : "";
 
 				Console.WriteLine($"[Log]: {stopWatchInfo} {message} @{callingMethod}");
 			}
 			else if (this.LogOutputVariant == EnLogOutputVariant.Csv)
 			{
-				var stopWatchInfo = this.IsStopWatching ? $"{dateFormatHelper};{diff};{diff2};" : "";
+				var stopWatchInfo = this.IsStopWatching ? $"{timestamp};{msSinceLastLog};{msSinceFirstLog};" : "";
 
 				Console.WriteLine($"[LogCsv];{stopWatchInfo}{message};{callingMethod}");
 			}

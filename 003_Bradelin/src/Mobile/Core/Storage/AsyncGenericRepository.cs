@@ -47,15 +47,14 @@ namespace Bradelin.Mobile.Core.Storage
 			return _database.InsertOrReplaceAsync(entity);
 		}
 
-		public Task<int> InsertAllAsync(IEnumerable<TEntity> entity)
+		public Task<int> InsertAllAsync(IEnumerable<TEntity> entities)
 		{
 			// sqlite-net runs InsertAll in a transaction by default, so one failing row undoes the
 			// batch.
-			return _database.InsertAllAsync(entity);
+			return _database.InsertAllAsync(entities);
 		}
 		/// <summary>
-		/// Deletes the given entity by primary key. Since the models automatically has
-		/// a primary key of type int, using this method will delete by the PK value of the object.
+		/// Deletes the given entity by the primary key value of the object.
 		/// </summary>
 		/// <param name="entity">Entity.</param>
 		public Task<int> DeleteAsync(TEntity entity)

@@ -61,12 +61,12 @@ namespace Bradelin.Mobile.Core.Storage
             }
         }
 
-        public void InsertAll(IEnumerable<TEntity> entity, bool vacuum = false)
+        public void InsertAll(IEnumerable<TEntity> entities, bool vacuum = false)
         {
             lock (Database)
             {
                 // Inserted in one transaction by default, so a failure leaves none of the rows.
-                Database.InsertAll(entity);
+                Database.InsertAll(entities);
 
                 if (vacuum)
                     Database.Execute("vacuum;");
@@ -74,8 +74,7 @@ namespace Bradelin.Mobile.Core.Storage
         }
 
         /// <summary>
-        /// Deletes the given entity by primary key. Since the models automatically has
-        /// a primary key of type int, using this method will delete by the PK value of the object.
+        /// Deletes the given entity by the primary key value of the object.
         /// </summary>
         /// <param name="entity">Entity.</param>
         public void Delete(TEntity entity)

@@ -80,7 +80,6 @@ namespace Bradelin.Mobile.Core.ViewModels
         private bool _isLoading;
         /// <summary>
         /// Gets or sets a value indicating whether this instance is loading.
-        /// No Set method. Use <see cref="IsBusy"/>
         /// </summary>
         /// <value></value>
         [JsonIgnore]
@@ -211,14 +210,14 @@ namespace Bradelin.Mobile.Core.ViewModels
 
 
         /// <summary>
-        /// Generic property set. Sets the field and calls the On<typeparamref name="PropertyName"/>Changed()
-        /// methods as well as OnPropertyChanging() and OnPropertyChanged() methods.
+        /// Generic property set. Sets the field, runs onChanged if given, and raises
+        /// OnPropertyChanging() and OnPropertyChanged().
         /// </summary>
         /// <typeparam name="T">Type of backing field and new value.</typeparam>
         /// <param name="backingStore">Property backing field.</param>
         /// <param name="value">The new value passed to the setter.</param>
         /// <param name="propertyName">The property name as set on the CallerMemberNameAttribute. Do not set.</param>
-        /// <param name="onChanged">Action override to execute instead of the default OnPropertyChanged.</param>
+        /// <param name="onChanged">Action run after the value is stored, before OnPropertyChanged.</param>
         /// <param name="validateValue">Func override to execute before changing the value. If returns false, the set
         /// will abort without setting the value.</param>
         /// <returns></returns>

@@ -21,7 +21,7 @@ namespace Bradelin.Mobile.Plugin.Platform
         /// <summary>
         /// Gets if the plugin is supported on the current platform.
         /// </summary>
-        public static bool IsSupported => implementation.Value == null ? false : true;
+        public static bool IsSupported => implementation.Value != null;
 
         /// <summary>
         /// Current settings to use

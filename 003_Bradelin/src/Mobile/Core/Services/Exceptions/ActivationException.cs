@@ -7,6 +7,6 @@ namespace Bradelin.Mobile.Core.Services.Exceptions
     /// </summary>
     public class ActivationException : Exception
     {
-        public ActivationException(string exception) : base(exception) { }
+        public ActivationException(string message) : base(message) { }
     }
 }

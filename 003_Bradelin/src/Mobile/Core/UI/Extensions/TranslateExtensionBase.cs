@@ -11,7 +11,7 @@ namespace Bradelin.Mobile.Core.UI.Extensions
     [ContentProperty("Text")]
     public abstract class TranslateExtensionBase : IMarkupExtension
     {
-        readonly CultureInfo _ci;
+        readonly CultureInfo _culture;
 
         public string Text { get; set; }
 
@@ -23,11 +23,11 @@ namespace Bradelin.Mobile.Core.UI.Extensions
         {
             if (!SimpleIoc.Default.IsRegistered<ILocalizationService>())
             {
-                _ci = CultureInfo.CurrentUICulture;
+                _culture = CultureInfo.CurrentUICulture;
                 throw new Exception("Missing localization service.");
             }
             var localizationService = SimpleIoc.Default.GetInstance<ILocalizationService>();
-            _ci = localizationService.GetCurrentCultureInfo();
+            _culture = localizationService.GetCurrentCultureInfo();
         }
 
         protected abstract ResourceManager GetResourceManager();
@@ -38,7 +38,7 @@ namespace Bradelin.Mobile.Core.UI.Extensions
                 return "";
 
             // A key with no entry falls back to the key text itself.
-            var translation = GetResourceManager().GetString(Text, _ci);
+            var translation = GetResourceManager().GetString(Text, _culture);
 
             if (translation == null)
                 translation = Text;

@@ -192,7 +192,7 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
                 return;
             }
 
-            bool isLogged = false;
+            bool isLoggedIn = false;
             try
             {
                 IsBusy = true;
@@ -222,9 +222,9 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
 
                     IsBusyText = CoreResources.LoginIsBusy;
 
-                    isLogged = await CheckForAutoLogin(true);
+                    isLoggedIn = await CheckForAutoLogin(true);
 
-                    UpLoginViewModel.IsBusy = isLogged;
+                    UpLoginViewModel.IsBusy = isLoggedIn;
                     UpLoginViewModel.IsBusyText = CoreResources.LoginIsBusy;
                 }
 
@@ -237,8 +237,8 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
             }
             finally
             {
-                MessagingCenter.Send(new LoginInitializedMessage(isLogged), "LoginInitializedMessage");
-                IsBusy = isLogged;
+                MessagingCenter.Send(new LoginInitializedMessage(isLoggedIn), "LoginInitializedMessage");
+                IsBusy = isLoggedIn;
             }
         }
 
@@ -269,8 +269,8 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
             {
                 if (e.PropertyName.Equals(nameof(LoginViewModelBase.IsLoggedOn)))
                 {
-                    var lvm = sender as LoginViewModelBase;
-                    if (lvm != null && lvm.IsLoggedOn)
+                    var loginViewModel = sender as LoginViewModelBase;
+                    if (loginViewModel != null && loginViewModel.IsLoggedOn)
                     {
                         FinalizeLogin();
                     }
@@ -329,8 +329,8 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
             try
             {
                 string deviceId = null;
-                var lastLoginAnonymousId = Login1Database.Instance.AppSettings.GetByPk(AppSettingId.IsAnonymous.ToString());
-                if (lastLoginAnonymousId != null
+                var isAnonymousSetting = Login1Database.Instance.AppSettings.GetByPk(AppSettingId.IsAnonymous.ToString());
+                if (isAnonymousSetting != null
                     && Login1Database.Instance.TryGetLastLoginCredentials(out var lastLoginUsername, out var _)
                     && Guid.TryParse(lastLoginUsername, out var _))
                 {

@@ -127,23 +127,23 @@ namespace Bradelin.Mobile.Modules.Login.ViewModels
                 IsBusy = true;
                 IsBusyText = CoreResources.IsBusyText;
                 var anonymousUserId = string.Empty;
-                var anonUserResult = Login1Database.Instance.AppSettings.GetByPk(AppSettingId.AnonymousUserId.ToString());
-                if (anonUserResult != null)
+                var anonymousUserIdSetting = Login1Database.Instance.AppSettings.GetByPk(AppSettingId.AnonymousUserId.ToString());
+                if (anonymousUserIdSetting != null)
                 {
-                    anonymousUserId = anonUserResult.Value;
+                    anonymousUserId = anonymousUserIdSetting.Value;
                 }
 
                 var result = await SimpleIoc.Default.GetInstance<ILoginModuleApiClient>().RegisterUserAsync(Name, Email, Password, PasswordConfirm, _vendorApiKey, anonymousUserId);
                 if (result.Success)
                 {
-                    if (anonUserResult != null)
+                    if (anonymousUserIdSetting != null)
                     {
                         Login1Database.Instance.DeleteAnonymous();
                         SimpleIoc.Default.GetInstance<IUserInfoService>().IsAnonymous = false;
                     }
 
                     Login1Database.Instance.UpdateLastLoginCredentials(Email, Password);
-                    await SimpleIoc.Default.GetInstance<Bradelin.Mobile.Core.Services.Common.ISofa1DialogService>().ShowMessage(CoreResources.RegistrationSuccessful, CoreResources.Info);
+                    await SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(CoreResources.RegistrationSuccessful, CoreResources.Info);
                     IsBusy = false;
                     OnRegistrationCompleted();
                     return;
