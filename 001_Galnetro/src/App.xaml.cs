@@ -68,7 +68,7 @@ namespace Galnetro
 
             MainPage = new NavigationPage(VersionTracking.IsFirstLaunchEver
                 ? new OnboardingPage1()
-                : (Page)new LoginPage { BindingContext = loginViewModel });
+                : new LoginPage { BindingContext = loginViewModel });
         }
     }
 }

@@ -33,9 +33,9 @@ namespace Galnetro.Controls
 
         private static void ShowWithLogoProperty_OnChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            if (bindable is BackgroundImage owner && newvalue is bool newBgFormat)
+            if (bindable is BackgroundImage owner && newvalue is bool showWithLogo)
             {
-                owner.BgImage.Source = newBgFormat ? BACKGROUND_WITH_LOGO : BACKGROUND;
+                owner.BgImage.Source = showWithLogo ? BACKGROUND_WITH_LOGO : BACKGROUND;
             }
         }
     }

@@ -32,14 +32,14 @@ namespace Galnetro.Controls
         {
             //display or hide home button
 
-            var _this = bindable as MenuBar;
-            if (_this == null)
+            var menuBar = bindable as MenuBar;
+            if (menuBar == null)
                 return;
 
-            if (!(newvalue is bool isvisible))
+            if (!(newvalue is bool isVisible))
                 return;
 
-            _this.HomeButton.IsVisible = isvisible;
+            menuBar.HomeButton.IsVisible = isVisible;
         }
 
         private async void HomeButton_OnClicked(object sender, EventArgs e)

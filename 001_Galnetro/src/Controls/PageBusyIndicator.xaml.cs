@@ -45,9 +45,8 @@ namespace Galnetro.Controls
             }
 
             // A value that is not a bool leaves visibility as it was.
-            if (newvalue is Boolean)
+            if (newvalue is bool busy)
             {
-                var busy = (bool)newvalue;
                 // The whole overlay's visibility mirrors IsBusy. The XAML starts it hidden because
                 // no change fires for the default false.
                 busyIndicator.IsVisible = busy;

@@ -32,9 +32,9 @@ namespace Galnetro.Services
                 if (SimpleIoc.Default.GetInstance<IPushNotificationService>().HasPermission()) return true;
 
                 // Check if permission disabled warning has been shown on this device
-                var storage = await SecureStorage.GetAsync(StorageKey);
+                var warningShown = await SecureStorage.GetAsync(StorageKey);
 
-                if (storage == null)
+                if (warningShown == null)
                 {
                     // Show native warning
                     await SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowError(TranslationResources.PushnotificationDisabled, CoreResources.InfoTitle, CoreResources.Ok);

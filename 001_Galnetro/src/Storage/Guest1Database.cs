@@ -156,14 +156,14 @@ namespace Galnetro.Storage
         #region LocalStorage
         public async Task<long?> GetRestaurantCheckInIdAsync()
         {
-            var v = await SecureStorage.GetAsync(EnLocalStorageKeys.CheckIn.ToString());
+            var storedCheckInId = await SecureStorage.GetAsync(EnLocalStorageKeys.CheckIn.ToString());
 
-            if (string.IsNullOrEmpty(v))
+            if (string.IsNullOrEmpty(storedCheckInId))
             {
                 return null;
             }
 
-            if (long.TryParse(v, out var checkInId))
+            if (long.TryParse(storedCheckInId, out var checkInId))
             {
                 return checkInId;
             }
@@ -173,20 +173,20 @@ namespace Galnetro.Storage
 
         public async Task<string> GetRestaurantCheckInHashIdAsync()
         {
-            var v = await SecureStorage.GetAsync(EnLocalStorageKeys.CheckInHashId.ToString());
+            var storedHashId = await SecureStorage.GetAsync(EnLocalStorageKeys.CheckInHashId.ToString());
 
-            if (string.IsNullOrEmpty(v))
+            if (string.IsNullOrEmpty(storedHashId))
             {
                 return null;
             }
 
-            return v;
+            return storedHashId;
         }
 
         /// <summary>
         /// Get checkin station information
         /// </summary>
-        public async Task<(Guid stationId, string stationHashId, string checkInName)> GetCheckInRestaurantInfoAsync()
+        public async Task<(Guid stationId, string stationHashId, string stationName)> GetCheckInRestaurantInfoAsync()
         {
             var storedStationId = await SecureStorage.GetAsync(EnLocalStorageKeys.CheckInStation.ToString());
             Guid.TryParse(storedStationId, out var stationId);

@@ -169,21 +169,21 @@ namespace Galnetro.ViewModels
         }
 
 
-        private async void Scanner_OnClosed(ScannerClosedMessage obj)
+        private async void Scanner_OnClosed(ScannerClosedMessage message)
         {
             IsScannerOpen = false;
 
-            if (_lastScanRequestId != obj.ScanRequestId)
+            if (_lastScanRequestId != message.ScanRequestId)
             {
                 return;
             }
 
-            if (obj.IsAborted)
+            if (message.IsAborted)
             {
                 IsBusy = false;
-                if (!string.IsNullOrEmpty(obj.ErrorMessage))
+                if (!string.IsNullOrEmpty(message.ErrorMessage))
                 {
-                    await SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(obj.ErrorMessage, I18n.TranslationResources.Error);
+                    await SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(message.ErrorMessage, I18n.TranslationResources.Error);
                 }
 
                 return;
@@ -193,7 +193,7 @@ namespace Galnetro.ViewModels
             IsBusyText = string.Empty;
         }
 
-        private async void GuestWarningMessage_OnReceived(GuestWarningMessage obj)
+        private async void GuestWarningMessage_OnReceived(GuestWarningMessage message)
         {
             await LoadGuestWarningAsync();
         }
@@ -264,9 +264,9 @@ namespace Galnetro.ViewModels
         private async Task LoadCheckInInfoAsync()
         {
             var restaurantInfo = await Guest1Database.Instance.GetCheckInRestaurantInfoAsync();
-            _checkedInStationId = restaurantInfo.Item1;
-            _stationIdentifier = restaurantInfo.Item2;
-            var name = restaurantInfo.Item3;
+            _checkedInStationId = restaurantInfo.stationId;
+            _stationIdentifier = restaurantInfo.stationHashId;
+            var name = restaurantInfo.stationName;
 
             IsCheckedIn = (_checkedInStationId != null && _checkedInStationId != Guid.Empty) || !String.IsNullOrEmpty(_stationIdentifier);
 

@@ -237,14 +237,14 @@ namespace Galnetro.ViewModels
 
             var businessHours = new List<BusinessHour>();
             string lastDay = null;
-            var ci = CultureInfo.CurrentCulture;
+            var culture = CultureInfo.CurrentCulture;
             foreach (var stationBusinessHour in Model.StationBusinessHours.OrderBy(p => p.Day))
             {
                 var dayString = string.Empty;
 
                 if (string.IsNullOrEmpty(lastDay) || !lastDay.Equals(stationBusinessHour.Day.ToString()))
                 {
-                    dayString = ci.DateTimeFormat.GetDayName(stationBusinessHour.Day);
+                    dayString = culture.DateTimeFormat.GetDayName(stationBusinessHour.Day);
                 }
 
                 if (!int.TryParse(stationBusinessHour.From.Replace(":", ""), out var openHour))
@@ -254,7 +254,7 @@ namespace Galnetro.ViewModels
 
                 var openString = stationBusinessHour.IsOpen ? stationBusinessHour.From + " - " + stationBusinessHour.To : TranslationResources.Closed;
 
-                var bHour = new BusinessHour
+                var businessHour = new BusinessHour
                 {
                     Day = stationBusinessHour.Day,
                     DayString = dayString,
@@ -264,24 +264,24 @@ namespace Galnetro.ViewModels
                     IsToday = stationBusinessHour.Day == DateTime.Today.DayOfWeek
                 };
 
-                businessHours.Add(bHour);
+                businessHours.Add(businessHour);
 
                 lastDay = stationBusinessHour.Day.ToString();
             }
 
             for (var i = 0; i <= 6; i++)
             {
-                foreach (var h in businessHours.Where(p => (int)p.Day == i).OrderBy(p => p.OpenHour))
+                foreach (var hour in businessHours.Where(p => (int)p.Day == i).OrderBy(p => p.OpenHour))
                 {
-                    BusinessHours.Add(h);
+                    BusinessHours.Add(hour);
                 }
             }
 
             //Move Sunday to end of list
-            foreach (var bH in BusinessHours.Where(p => p.Day == DayOfWeek.Sunday).ToList())
+            foreach (var sundayHour in BusinessHours.Where(p => p.Day == DayOfWeek.Sunday).ToList())
             {
-                BusinessHours.Remove(bH);
-                BusinessHours.Insert(BusinessHours.Count, bH);
+                BusinessHours.Remove(sundayHour);
+                BusinessHours.Insert(BusinessHours.Count, sundayHour);
             }
 
             OpenHoursHeight = BusinessHours.Count * 22 + 5;

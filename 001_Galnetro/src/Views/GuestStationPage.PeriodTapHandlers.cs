@@ -17,10 +17,10 @@ namespace Galnetro.Views {
                 {
                     businessHour.IsToday = false;
                 }
-                BusinessHour bizHours = (sender as Grid).BindingContext as BusinessHour;
-                if (bizHours != null)
+                BusinessHour tappedHour = (sender as Grid).BindingContext as BusinessHour;
+                if (tappedHour != null)
                 {
-                    bizHours.IsToday = true;
+                    tappedHour.IsToday = true;
                 }
             }
             foreach (var child in notTodayButtons.Children)

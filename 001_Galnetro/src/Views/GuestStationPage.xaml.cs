@@ -53,20 +53,20 @@ namespace Galnetro.Views
             ViewModel.RestaurantCheckOutCommand.Execute(null);
         }
 
-        private async void Scanner_OnClosed(ScannerClosedMessage obj)
+        private async void Scanner_OnClosed(ScannerClosedMessage message)
         {
             _isScannerOpen = false;
-            if (_scanRequestGuid != obj.ScanRequestId)
+            if (_scanRequestGuid != message.ScanRequestId)
             {
                 return;
             }
 
             ViewModel.IsBusy = false;
-            if (!string.IsNullOrEmpty(obj.ErrorMessage))
+            if (!string.IsNullOrEmpty(message.ErrorMessage))
             {
                 await SimpleIoc.Default.GetInstance<ISofa1DialogService>()
                     .ShowMessage(
-                        obj.ErrorMessage,
+                        message.ErrorMessage,
                         I18n.TranslationResources.Error);
             }
         }

@@ -8,7 +8,7 @@ namespace Galnetro.Controls.Popups
 {
     public partial class RestaurantCheckInPopup : ContentView
     {
-        private EntryMoveNextControl EntryUsername, EntryLastname, EntryPhone, EntryEmail, EntryAddress, Notes;
+        private EntryMoveNextControl EntryFirstname, EntryLastname, EntryPhone, EntryEmail, EntryAddress, EntryNotes;
 
         private void InitializeComponent()
         {
@@ -142,12 +142,12 @@ namespace Galnetro.Controls.Popups
             Grid.SetRow(guestsGrid, 3);
             rootGrid.Children.Add(guestsGrid);
 
-            EntryUsername = new EntryMoveNextControl();
+            EntryFirstname = new EntryMoveNextControl();
             EntryLastname = new EntryMoveNextControl();
             EntryPhone = new EntryMoveNextControl();
             EntryEmail = new EntryMoveNextControl();
             EntryAddress = new EntryMoveNextControl();
-            Notes = new EntryMoveNextControl();
+            EntryNotes = new EntryMoveNextControl();
 
             void AddEntryFrame(int row, string visiblePath, View entry)
             {
@@ -159,10 +159,10 @@ namespace Galnetro.Controls.Popups
                 rootGrid.Children.Add(frame);
             }
 
-            EntryUsername.NextEntry = EntryLastname;
-            EntryUsername.SetBinding(Entry.PlaceholderProperty, new Binding("Guest1StationSettingsViewModel.FirstNamePlaceholder"));
-            EntryUsername.SetBinding(Entry.TextProperty, new Binding("GuestRegistrationDetails.GuestName", BindingMode.TwoWay));
-            AddEntryFrame(4, "Guest1StationSettingsViewModel.IsFirstnameVisible", EntryUsername);
+            EntryFirstname.NextEntry = EntryLastname;
+            EntryFirstname.SetBinding(Entry.PlaceholderProperty, new Binding("Guest1StationSettingsViewModel.FirstNamePlaceholder"));
+            EntryFirstname.SetBinding(Entry.TextProperty, new Binding("GuestRegistrationDetails.GuestName", BindingMode.TwoWay));
+            AddEntryFrame(4, "Guest1StationSettingsViewModel.IsFirstnameVisible", EntryFirstname);
 
             EntryLastname.NextEntry = EntryPhone;
             EntryLastname.SetBinding(Entry.PlaceholderProperty, new Binding("Guest1StationSettingsViewModel.LastNamePlaceholder"));
@@ -188,10 +188,10 @@ namespace Galnetro.Controls.Popups
             EntryAddress.SetBinding(Entry.TextProperty, new Binding("GuestRegistrationDetails.GuestAddress", BindingMode.TwoWay));
             AddEntryFrame(8, "Guest1StationSettingsViewModel.IsPostAddressVisible", EntryAddress);
 
-            Notes.SetValue(EntryMoveNextControl.IsBorderlessProperty, true);
-            Notes.SetBinding(Entry.PlaceholderProperty, new Binding("Guest1StationSettingsViewModel.NotesPlaceholder", BindingMode.TwoWay));
-            Notes.SetBinding(Entry.TextProperty, new Binding("GuestRegistrationDetails.GuestNotes", BindingMode.TwoWay));
-            AddEntryFrame(9, "Guest1StationSettingsViewModel.IsNotesVisible", Notes);
+            EntryNotes.SetValue(EntryMoveNextControl.IsBorderlessProperty, true);
+            EntryNotes.SetBinding(Entry.PlaceholderProperty, new Binding("Guest1StationSettingsViewModel.NotesPlaceholder", BindingMode.TwoWay));
+            EntryNotes.SetBinding(Entry.TextProperty, new Binding("GuestRegistrationDetails.GuestNotes", BindingMode.TwoWay));
+            AddEntryFrame(9, "Guest1StationSettingsViewModel.IsNotesVisible", EntryNotes);
 
             var rememberCheckBox = new Syncfusion.XForms.Buttons.SfCheckBox();
             rememberCheckBox.Text = Translate("RememberGuestRegistrationDetails");

@@ -23,9 +23,9 @@ namespace Galnetro.Controls.Popups
             InitializeComponent();
 
             EntryPhone.Focused += Entry_Focused;
-            EntryUsername.Focused += Entry_Focused;
+            EntryFirstname.Focused += Entry_Focused;
             EntryPhone.Unfocused += Entry_Unfocused;
-            EntryUsername.Unfocused += Entry_Unfocused;
+            EntryFirstname.Unfocused += Entry_Unfocused;
         }
 
         private void Entry_Unfocused(object sender, FocusEventArgs e)
@@ -65,14 +65,14 @@ namespace Galnetro.Controls.Popups
 
             SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(TranslationResources.CancelCheckinBody,
                 TranslationResources.CancelCheckinTitle, TranslationResources.Yes, TranslationResources.No,
-                b => { if (b) { ViewModel.ShowCheckInPopup = false; } });
+                confirmed => { if (confirmed) { ViewModel.ShowCheckInPopup = false; } });
         }
 
         private void CancelButton_OnClicked(object sender, EventArgs e)
         {
             SimpleIoc.Default.GetInstance<ISofa1DialogService>().ShowMessage(TranslationResources.CancelCheckinBody,
                 TranslationResources.CancelCheckinTitle, TranslationResources.Yes, TranslationResources.No,
-                b => { if (b) { ViewModel.ShowCheckInPopup = false; } });
+                confirmed => { if (confirmed) { ViewModel.ShowCheckInPopup = false; } });
         }
     }
 }

@@ -26,9 +26,9 @@ namespace Galnetro.Services.GuestRegistrationService
         private volatile object _syncLock = new object();
         public bool _hasQueuedItems;
         
-        private void IsBusy(bool isBusy, string isBusyText = "")
+        private void SetBusy(bool isBusy, string isBusyText = "")
         {
-            LogService.Instance.LogDebug($"GuestRegistrationService.IsBusy {isBusy} {isBusyText}");
+            LogService.Instance.LogDebug($"GuestRegistrationService.SetBusy {isBusy} {isBusyText}");
             MessagingCenter.Instance.Send(new GuestRegistrationBusyMessage(isBusy, isBusyText),
                 nameof(GuestRegistrationBusyMessage));
         }
@@ -54,7 +54,7 @@ namespace Galnetro.Services.GuestRegistrationService
                     
                     if (!legacyStationResult.Success)
                     {
-                        IsBusy(false);
+                        SetBusy(false);
                         throw new Exception(legacyStationResult.Message);
                     }
 
@@ -65,7 +65,7 @@ namespace Galnetro.Services.GuestRegistrationService
                     catch (Exception ex)
                     {
                         ExceptionHandler.Log(ex);
-                        IsBusy(false);
+                        SetBusy(false);
                         throw;
                     }
 
@@ -81,7 +81,7 @@ namespace Galnetro.Services.GuestRegistrationService
                     
                     if (!hashStationResult.Success)
                     {
-                        IsBusy(false);
+                        SetBusy(false);
                         throw new Exception(hashStationResult.Message);
                     }
 
@@ -92,14 +92,14 @@ namespace Galnetro.Services.GuestRegistrationService
                     catch (Exception ex)
                     {
                         ExceptionHandler.Log(ex);
-                        IsBusy(false);
+                        SetBusy(false);
                         throw;
                     }
 
                     break;
 
                 default:
-                    IsBusy(false);
+                    SetBusy(false);
                     LogService.Instance.LogError(I18n.TranslationResources.UnknownQrCodeType +
                                                  $"Code: {qrCode}");
                     throw new Exception(I18n.TranslationResources.UnknownQrCodeType);
@@ -113,11 +113,11 @@ namespace Galnetro.Services.GuestRegistrationService
             string stationIdentifier = null,
             Page targetPage = null)
         {
-            IsBusy(true, I18n.TranslationResources.LoadRestaurant);
+            SetBusy(true, I18n.TranslationResources.LoadRestaurant);
 
             if (!station.IsActive)
             {
-                IsBusy(false);
+                SetBusy(false);
                 await SimpleIoc.Default.GetInstance<ISofa1DialogService>()
                     .ShowMessage(I18n.TranslationResources.StationIsNotActive, I18n.TranslationResources.Error);
                 return;
@@ -154,7 +154,7 @@ namespace Galnetro.Services.GuestRegistrationService
                     QueueNavigation(targetPage);
             }
 
-            IsBusy(false);
+            SetBusy(false);
         }
 
         public void QueueNavigation(Page targetPage)

@@ -68,8 +68,7 @@ namespace Galnetro.Services.QrCodeScannerService
         // It can be used for testing purposes.
         public void TestQrCode(string qrCode)
         {
-            var eventArgs = new ScannerFinishedEventArgs {ScannedCode = qrCode};
-            ScanHelper_ScannerFinished(this, eventArgs);
+            ScanHelper_ScannerFinished(this, new ScannerFinishedEventArgs {ScannedCode = qrCode});
         }
 
         private void ScanHelper_ScannerAborted(object sender, EventArgs e)

@@ -34,8 +34,7 @@ namespace Galnetro.Views.Login
             LoginGrid.IsVisible = true;
             PageHeader.HasBackButton = true;
 
-            Guid guid;
-            if (!string.IsNullOrEmpty(ViewModel.UpLoginViewModel.Email) && Guid.TryParse(ViewModel.UpLoginViewModel.Email, out guid))
+            if (!string.IsNullOrEmpty(ViewModel.UpLoginViewModel.Email) && Guid.TryParse(ViewModel.UpLoginViewModel.Email, out _))
                 ViewModel.UpLoginViewModel.Email = string.Empty;
         }
 
@@ -132,16 +131,16 @@ namespace Galnetro.Views.Login
                 // Activate device for push notifications
                 SimpleIoc.Default.GetInstance<IUserInfoService>().InitializePushNotifications(EnAppType.GuestApp);
 
-                var restaurantViewModel = new GuestStationListViewModel();
+                var stationListViewModel = new GuestStationListViewModel();
                 if (SimpleIoc.Default.GetInstance<IGuestRegistrationService>().HasQueuedItems())
                 {
-                    restaurantViewModel.IsBusy = true;
-                    restaurantViewModel.IsBusyText = Galnetro.I18n.TranslationResources.LoadRestaurant;
+                    stationListViewModel.IsBusy = true;
+                    stationListViewModel.IsBusyText = Galnetro.I18n.TranslationResources.LoadRestaurant;
                 }
 
                 await Navigation.PushAsync(new GuestStationListPage
                 {
-                    BindingContext = restaurantViewModel
+                    BindingContext = stationListViewModel
                 });
 
                 // OnDisappearing kept the handlers for this push; a later login page (after logout) brings its own
@@ -209,8 +208,7 @@ namespace Galnetro.Views.Login
                 ViewModel.LoginCompleted += ViewModel_LoginCompleted;
                 ViewModel.LoginFailed += ViewModel_LoginFailed;
 
-                Guid temp;
-                if (!string.IsNullOrEmpty(ViewModel.UpLoginViewModel.Email) && !Guid.TryParse(ViewModel.UpLoginViewModel.Email, out temp))
+                if (!string.IsNullOrEmpty(ViewModel.UpLoginViewModel.Email) && !Guid.TryParse(ViewModel.UpLoginViewModel.Email, out _))
                 {
                     PageHeader.HasBackButton = true;
 

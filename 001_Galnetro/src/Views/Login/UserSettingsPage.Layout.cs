@@ -21,8 +21,7 @@ namespace Galnetro.Views.Login
 
             NavigationPage.SetHasNavigationBar(this, false);
 
-            var viewModel = new UserSettingsViewModel();
-            BindingContext = viewModel;
+            BindingContext = new UserSettingsViewModel();
             
             ShowPasswordSection(false);
         }
@@ -93,7 +92,7 @@ namespace Galnetro.Views.Login
             var registerButton = new Button
             {
                 HeightRequest = 50,
-                Text = (string)((IMarkupExtension)new Galnetro.I18n.TranslateExtension { Text = "Registration" }).ProvideValue(null),
+                Text = (string)new Galnetro.I18n.TranslateExtension { Text = "Registration" }.ProvideValue(null),
                 Style = GetStyle("MenuButtonDark")
             };
             registerButton.Clicked += RegisterButton_OnClicked;
@@ -154,7 +153,7 @@ namespace Galnetro.Views.Login
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new Bradelin.Mobile.Core.UI.Extensions.TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new Bradelin.Mobile.Core.UI.Extensions.TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static Style GetStyle(string key)

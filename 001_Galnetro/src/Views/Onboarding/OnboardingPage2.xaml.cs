@@ -25,9 +25,9 @@ namespace Galnetro.Views.Onboarding
                 // False pushes the next page without animation.
                 await Navigation.PushAsync(new OnboardingPage3(), false);
             }
-            catch (Exception e1)
+            catch (Exception exception)
             {
-                LogService.Instance.LogError(e1);
+                LogService.Instance.LogError(exception);
             }
         }
     }
