@@ -84,9 +84,8 @@ namespace Galnetro.Droid
             CrossCurrentActivity.Current.Activity = this;
             // The extra is absent on a normal launch, so App receives an empty string rather than
             // null.
-            var PushMessageId = Intent.GetStringExtra("OpenByWebView");
-            var strPushMessageId = PushMessageId ?? string.Empty;
-            LoadApplication(new App(strPushMessageId));
+            var pushMessageId = Intent.GetStringExtra("OpenByWebView") ?? string.Empty;
+            LoadApplication(new App(pushMessageId));
 
         }
 

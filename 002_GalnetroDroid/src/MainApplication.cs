@@ -144,7 +144,7 @@ namespace Galnetro.Droid
                 FirebasePushNotificationManager.NotificationActivityType = typeof(MainActivity);
 
                 // Notification channels exist only from API 26.
-                if ((int)Build.VERSION.SdkInt >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     FirebasePushNotificationManager.DefaultNotificationChannelId = "DefaultChannel";
                     FirebasePushNotificationManager.DefaultNotificationChannelName = "General";
