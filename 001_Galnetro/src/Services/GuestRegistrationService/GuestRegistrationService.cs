@@ -24,7 +24,7 @@ namespace Galnetro.Services.GuestRegistrationService
     {
         private readonly List<Page> _queue = new();
         private volatile object _syncLock = new object();
-        public bool _hasQueuedItems;
+        private bool _hasQueuedItems;
         
         private void SetBusy(bool isBusy, string isBusyText = "")
         {
